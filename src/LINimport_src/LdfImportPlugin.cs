@@ -10,18 +10,11 @@ using System.Xml.XPath;
 using torneTec.SystemDesk.Core.Messages;
 using System.Windows.Forms;
 using torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Messages;
-using torneTec.SystemDesk.Entities.Communication.LIN;
 
-using torneTec.SystemDesk.Entities.EntityFoundation.Identification;
 
 
 using torneTec.SystemDesk.Entities.Communication;
-using torneTec.SystemDesk.Entities.Communication.Base;
-using torneTec.SystemDesk.Entities.Communication.LIN.Base;
-using torneTec.SystemDesk.Entities.Communication.LIN.Types;
-using torneTec.SystemDesk.LdfParserBridge;
 using torneTec.SystemDesk.Plugins.ImportExport.BusImExportHelper;
-using torneTec.SystemDesk.Entities.Communication.Types;
 
 namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport
 {

@@ -3,8 +3,6 @@ using torneTec.SystemDesk.Entities.Systems;
 using torneTec.SystemDesk.Plugins.ImportExport.BusImExportHelper;
 using torneTec.SystemDesk.Entities;
 using torneTec.SystemDesk.Entities.Communication;
-using torneTec.SystemDesk.Entities.Communication.LIN;
-using torneTec.SystemDesk.Entities.Communication.Base;
 using torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Messages;
 using torneTec.SystemDesk.Core.Messages;
 

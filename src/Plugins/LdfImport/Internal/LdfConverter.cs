@@ -11,7 +11,6 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
     using torneTec.SystemDesk.Entities.Communication;
     using torneTec.SystemDesk.Entities.EntityFoundation.Collections;
     using torneTec.SystemDesk.Entities.EntityFoundation.Core;
-    using torneTec.SystemDesk.Entities.EntityFoundation.TypedElements;
     using torneTec.SystemDesk.Entities.SoftwareSystems.Datatype;
     using torneTec.SystemDesk.Entities.SoftwareSystems.Variables;
     using torneTec.SystemDesk.Entities.Systems;
@@ -1234,7 +1233,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
             {
                 this.SubmitWarningMessage(
                     new Messages.FrameNameNotUniqueWarningMessage(iPdu.Name), result);
-                this.communicationFolder.RemoveSignalIPdu(iPdu);
+                this.signalIPduFolder.RemoveSignalIPdu(iPdu);
                 return;
             }
 

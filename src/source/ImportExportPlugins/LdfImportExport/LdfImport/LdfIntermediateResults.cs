@@ -1,6 +1,5 @@
 using torneTec.SystemDesk.ImportExportBasics;
 using torneTec.SystemDesk.Entities.Systems;
-using torneTec.SystemDesk.Utilities.Entities;
 using torneTec.SystemDesk.Entities.Projects;
 using torneTec.SystemDesk.Components.DialogManager;
 using torneTec.SystemDesk.Plugins.ImportExport.BusImExportHelper;
