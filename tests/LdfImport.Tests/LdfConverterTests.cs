@@ -128,6 +128,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
             Assert.Equal(0x20, lsm.ConfiguredNad);
             Assert.Equal(new int?[] { 0x1E, 1, 2 }, new[] { lsm.SupplierId, lsm.FunctionId, lsm.VariantId });
             Assert.Equal(0x21, lsmConnector.InitialNad);
+            Assert.Equal(1, ecus[1].DiagnosticAddress);
             Assert.Equal(new[] { "LsmFrm", "CemFrm" }, lsmConnector.LinConfigurableFrames.Select(frame => frame.Frame.Name));
             Assert.Equal("LsmFrm_Trig", lsm.LinErrorResponse.FrameTriggering.Name);
 
