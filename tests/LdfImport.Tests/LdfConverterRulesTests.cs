@@ -1,6 +1,8 @@
 namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
 {
+    using System;
     using System.Linq;
+    using torneTec.SystemDesk.Core;
     using torneTec.SystemDesk.Entities.Communication;
     using torneTec.SystemDesk.Entities.SoftwareSystems.Datatype;
     using torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal;
@@ -8,7 +10,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
     using Xunit;
 
     /// <summary>
-    /// The rules the conversion rests on: its warnings, the base types and the physical limits.
+    /// The rules the conversion rests on: its errors and warnings, the base types and the physical limits.
     /// </summary>
     [Collection("Plugin")]
     public class LdfConverterRulesTests
@@ -18,6 +20,18 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
         public LdfConverterRulesTests(PluginFixture fixture)
         {
             this.fixture = fixture;
+        }
+
+        [Fact]
+        public void RejectsABadFile()
+        {
+            Assert.Null(this.fixture.Import("SyntaxError.ldf"));
+            Assert.EndsWith(", 3", PluginFixture.Texts<InvalidLdfFileErrorMessage>().Single());
+
+            Assert.Null(this.fixture.Import("Missing.ldf"));
+            Assert.Single(MessageForwarder.Messages.OfType<UnknownErrorWhileReadingFileErrorMessage>());
+
+            Assert.Throws<ArgumentException>(() => this.fixture.Plugin.Converter.Import(new string[0]));
         }
 
         [Fact]

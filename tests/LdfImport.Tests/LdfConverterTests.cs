@@ -1,13 +1,10 @@
 namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
 {
-    using System;
     using System.Linq;
-    using torneTec.SystemDesk.Core;
     using torneTec.SystemDesk.Entities.Communication;
     using torneTec.SystemDesk.Entities.SoftwareSystems.Datatype;
     using torneTec.SystemDesk.Entities.Topology;
     using torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal;
-    using torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Messages;
     using Xunit;
 
     /// <summary>
@@ -16,13 +13,10 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
     [Collection("Plugin")]
     public class LdfConverterTests
     {
-        private readonly PluginFixture fixture;
-
         private readonly LdfIntermediateResults results;
 
         public LdfConverterTests(PluginFixture fixture)
         {
-            this.fixture = fixture;
             this.results = fixture.Import("Body.ldf");
         }
 
@@ -179,18 +173,6 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ((DataDumpEntry)diag[4]).ByteValues);
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8 }, ((FreeFormat)diag[7]).ByteValues);
             Assert.Equal("RsmFrm_Trig", ((UnassignFrameId)diag[9]).UnassignedFrameTriggering.Name);
-        }
-
-        [Fact]
-        public void RejectsABadFile()
-        {
-            Assert.Null(this.fixture.Import("SyntaxError.ldf"));
-            Assert.EndsWith(", 3", PluginFixture.Texts<InvalidLdfFileErrorMessage>().Single());
-
-            Assert.Null(this.fixture.Import("Missing.ldf"));
-            Assert.Single(MessageForwarder.Messages.OfType<UnknownErrorWhileReadingFileErrorMessage>());
-
-            Assert.Throws<ArgumentException>(() => this.fixture.Plugin.Converter.Import(new string[0]));
         }
     }
 }
