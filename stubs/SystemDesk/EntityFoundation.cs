@@ -322,21 +322,13 @@ namespace torneTec.SystemDesk.Entities.EntityFoundation.Collections
         /// Removes an element.
         /// </summary>
         /// <param name="item">The element.</param>
-        /// <returns>True when it was in the list.</returns>
-        public bool Remove(T item)
+        public void Remove(T item)
         {
-            if (!this.items.Remove(item))
-            {
-                return false;
-            }
-
-            if (this.owner != null)
+            if (this.items.Remove(item) && this.owner != null)
             {
                 item.Owner = null;
                 item.Siblings = null;
             }
-
-            return true;
         }
 
         /// <summary>
