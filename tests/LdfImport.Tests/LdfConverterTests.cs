@@ -57,7 +57,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
         public void MakesSignalsWithDataTypesAndInitValues()
         {
             SystemSignalValue[] signals = PluginFixture.Folder(this.results, "SystemSignals").SystemSignals.ToArray();
-            Assert.Equal(new[] { "LampCmd", "Temp", "Serial", "LsmError", "MasterReqB0", "SlaveRespB0" }, signals.Select(signal => signal.Name));
+            Assert.Equal(new[] { "LampCmd", "Temp", "Serial", "LsmError", "MasterReqB0", "SlaveRespB0", "SlaveRespB0_LSM", "SlaveRespB0_RSM" }, signals.Select(signal => signal.Name));
 
             SystemSignalValue serial = signals[2];
             Assert.Equal(16, serial.Length);
@@ -72,7 +72,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
         [Fact]
         public void MakesFramesWithTheirIPdusTriggeringsMappingsAndPorts()
         {
-            Assert.Equal(new[] { "CemFrm", "LsmFrm", "RsmFrm", "MasterReq", "SlaveResp" }, PluginFixture.Folder(this.results, "SignalIPdus").SignalIPdus.Select(pdu => pdu.Name));
+            Assert.Equal(new[] { "CemFrm", "LsmFrm", "RsmFrm", "MasterReq", "SlaveResp_LSM", "SlaveResp_RSM" }, PluginFixture.Folder(this.results, "SignalIPdus").SignalIPdus.Select(pdu => pdu.Name));
 
             LinFrameTriggeringValue lsmFrame = this.Channel.FrameTriggerings.OfType<LinFrameTriggeringValue>().Single(triggering => triggering.Name == "LsmFrm_Trig");
             Assert.Equal(0x11, lsmFrame.Identifier);
@@ -109,7 +109,15 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
             Assert.Equal(0x3c, masterRequest.Identifier);
             Assert.Equal(8, masterRequest.Frame.FrameLength);
             Assert.Contains(this.results.RootSystem.HardwareTopology.Ecus.ToArray()[2].Connectors.Single().IncomingFramePorts, port => port.Name == "RSM_In_MasterReq_Trig");
-            Assert.Equal(0x3d, this.Channel.FrameTriggerings.OfType<LinFrameTriggeringValue>().Single(triggering => triggering.Name == "SlaveResp_Trig").Identifier);
+            Assert.Equal(new int?[] { 0x3d, 0x3d }, this.Channel.FrameTriggerings.OfType<LinFrameTriggeringValue>().Where(triggering => triggering.Name.StartsWith("SlaveResp")).Select(triggering => triggering.Identifier));
+
+            // Each slave sends its own response frame with its own signals.
+            foreach (EcuInstanceValue slave in this.results.RootSystem.HardwareTopology.Ecus.Skip(1))
+            {
+                CommunicationConnectorValue connector = slave.Connectors.Single();
+                Assert.Contains(connector.OutgoingFramePorts, port => port.Name == slave.Name + "_Out_SlaveResp_" + slave.Name + "_Trig");
+                Assert.Contains(connector.OutgoingSignalPorts, port => port.Name == slave.Name + "_Out_SlaveRespB0_" + slave.Name);
+            }
         }
 
         [Fact]
@@ -165,7 +173,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Tests
             Assert.Equal(
                 new[] { typeof(ApplicationEntry), typeof(ApplicationEntry), typeof(AssignNad), typeof(ConditionalChangeNad), typeof(DataDumpEntry), typeof(SaveConfigurationEntry), typeof(AssignFrameIdRange), typeof(FreeFormat), typeof(AssignFrameId), typeof(UnassignFrameId) },
                 diag.Select(entry => entry.GetType()));
-            Assert.Equal("SlaveResp_Trig", ((ApplicationEntry)diag[1]).FrameTriggering.Name);
+            Assert.Equal("SlaveResp_LSM_Trig", ((ApplicationEntry)diag[1]).FrameTriggering.Name);
             Assert.Equal(0x20, ((AssignNad)diag[2]).NewNad);
             ConditionalChangeNad change = (ConditionalChangeNad)diag[3];
             Assert.Equal(0x22, change.AssignedController.ConfiguredNad);

@@ -479,6 +479,10 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
         {
             string nodeName = nodeAttribute.node_name;
             LinSlaveValue controller = this.GetLinSlaveController(nodeName);
+            if (controller == null)
+            {
+                return;
+            }
 
             // overwrite supplier ids as well as protocol version and configured NAD of already created slave controllers
             CheckResult(controller, controller.TrySetProtocolVersion(nodeAttribute.version));
@@ -1125,7 +1129,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
 
                                     if (physicalValues.Count > 1)
                                     {
-                                        CheckResult(dataType, dataType.TrySetArrayWidth(physicalValues.Count));
+                                        CheckResult(systemSignal.DataType, systemSignal.DataType.TrySetArrayWidth(physicalValues.Count));
                                     }
                                     else if (physicalValues.Count == 1)
                                     {
@@ -1153,7 +1157,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                                         if (resultValue < minValue || resultValue > maxValue)
                                         {
                                             // Set base type accordingly. 
-                                            var resultBaseType = GetBaseTypeFromDataTypeMinValueMaxValueAndScaling(dataType, systemSignal.Length);
+                                            var resultBaseType = GetBaseTypeFromDataTypeMinValueMaxValueAndScaling(systemSignal.DataType, systemSignal.Length);
                                             {
                                                 CheckResult(systemSignal.DataType, systemSignal.DataType.TrySetBaseType(resultBaseType));
                                             }
@@ -1778,14 +1782,24 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                 // Make diagnostic frame separately for each slave.
                 foreach (string slaveNodeName in slaveNodeNames)
                 {
-                    // Create signals for each slave node. otherwise Rx only on one slave with reused signals
+                    // Create signals for each slave node, named after it. otherwise Rx only on one slave with reused signals
+                    List<SignalEntry> slaveSignals = new List<SignalEntry>();
                     foreach (SignalEntry signal in allSignals)
                     {
-                        this.CreateSystemSignal(signal.signal_name, 8, new List<int> { 0 }, slaveNodeName, receiverNodes);
+                        SignalEntry slaveSignal = new SignalEntry { signal_name = signal.signal_name + "_" + slaveNodeName, signal_offset = signal.signal_offset };
+                        this.CreateSystemSignal(slaveSignal.signal_name, 8, new List<int> { 0 }, slaveNodeName, receiverNodes);
+                        slaveSignals.Add(slaveSignal);
                     }
 
                     // Slaves write, master reads.
-                    this.CreateIPDuFrame(diagnosticFrame.frame_name, diagnosticFrame.frame_id, slaveNodeName, 8, allSignals, null, receiverNodes);
+                    string slaveFrameName = diagnosticFrame.frame_name + "_" + slaveNodeName;
+                    this.CreateIPDuFrame(slaveFrameName, diagnosticFrame.frame_id, slaveNodeName, 8, slaveSignals, null, receiverNodes);
+
+                    // Schedule tables name the frame as the file does: they use the first slave's.
+                    if (!this.Context.FrameTriggerings.ContainsKey(diagnosticFrame.frame_name) && this.Context.FrameTriggerings.ContainsKey(slaveFrameName))
+                    {
+                        this.Context.FrameTriggerings.Add(diagnosticFrame.frame_name, this.Context.FrameTriggerings[slaveFrameName]);
+                    }
                 }
             }
         }
@@ -2072,6 +2086,11 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
 
             foreach (ISignalToIPduMappingValue mapping in signalToPduMappings)
             {
+                if (!mapping.StartPosition.HasValue)
+                {
+                    continue;
+                }
+
                 int startPosition = mapping.StartPosition.Value;
 
                 int totalBitLengthOfContainedSignals = 0;
