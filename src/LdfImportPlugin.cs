@@ -133,5 +133,5 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport
         }
 
         #endregion Properties
-    } // class Ldfimportplugin
+    } // class LdfImportPlugin
 }

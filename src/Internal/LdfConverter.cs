@@ -43,7 +43,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
         private LinPhysicalChannelValue channel;
 
         /// <summary>
-        /// Communication folder contained in the roor network communication folder.
+        /// Communication folder contained in the root network communication folder.
         /// </summary>
         private CommunicationFolderValue communicationFolder;
 
@@ -53,7 +53,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
         private CommunicationFolderValue frameFolder;
 
         /// <summary>
-        /// The folder containing all created IPdu sigals.
+        /// The folder containing all created IPdu signals.
         /// </summary>
         private CommunicationFolderValue signalIPduFolder;
 
@@ -872,26 +872,26 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                     else if (scaling.InternalToPhysConversion is LinearConversion)
                     {
                         LinearConversion linearConversion = scaling.InternalToPhysConversion as LinearConversion;
-                        LinearAndSymbolicConversion convertion = new LinearAndSymbolicConversion(scaling);
-                        convertion.LinearScale.Offset = linearConversion.Offset;
-                        convertion.LinearScale.Lsb = linearConversion.Lsb;
+                        LinearAndSymbolicConversion conversion = new LinearAndSymbolicConversion(scaling);
+                        conversion.LinearScale.Offset = linearConversion.Offset;
+                        conversion.LinearScale.Lsb = linearConversion.Lsb;
                         foreach (LogicalValue logicalValue in signalEncoding.logicalValues)
                         {
-                            SymbolValuePair symbolValuePair = convertion.SymbolicScale.AddNewSymbolValuePair();
+                            SymbolValuePair symbolValuePair = conversion.SymbolicScale.AddNewSymbolValuePair();
                             CheckResult(symbolValuePair, symbolValuePair.TrySetInternalPhysicalValue(logicalValue.signal_value));
                             CheckResult(symbolValuePair, symbolValuePair.TrySetLabel(GetCIdentifier(logicalValue.text_info)));
                         }
 
-                        CheckResult(scaling, scaling.TrySetInternalToPhysConversion(convertion));
+                        CheckResult(scaling, scaling.TrySetInternalToPhysConversion(conversion));
                     }
                     else if (scaling.InternalToPhysConversion is RationalConversion)
                     {
                         RationalConversion rationalConversion = scaling.InternalToPhysConversion as RationalConversion;
-                        RationalAndSymbolicConversion convertion = new RationalAndSymbolicConversion(scaling);
+                        RationalAndSymbolicConversion conversion = new RationalAndSymbolicConversion(scaling);
                         if (rationalConversion.Numerator.Count() == 3 &&
                             rationalConversion.Denominator.Count() == 3)
                         {
-                            convertion.RationalScale.SetRational(
+                            conversion.RationalScale.SetRational(
                                 rationalConversion.Numerator[0],
                                 rationalConversion.Denominator[0],
                                 rationalConversion.Numerator[1],
@@ -902,12 +902,12 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
 
                         foreach (LogicalValue logicalValue in signalEncoding.logicalValues)
                         {
-                            SymbolValuePair symbolValuePair = convertion.SymbolicScale.AddNewSymbolValuePair();
+                            SymbolValuePair symbolValuePair = conversion.SymbolicScale.AddNewSymbolValuePair();
                             CheckResult(symbolValuePair, symbolValuePair.TrySetInternalPhysicalValue(logicalValue.signal_value));
                             CheckResult(symbolValuePair, symbolValuePair.TrySetLabel(GetCIdentifier(logicalValue.text_info)));
                         }
 
-                        CheckResult(scaling, scaling.TrySetInternalToPhysConversion(convertion));
+                        CheckResult(scaling, scaling.TrySetInternalToPhysConversion(conversion));
                     }
 
                     double minValue = dataType.MinValue != null ? dataType.MinValue.Value : double.MaxValue;
@@ -1209,7 +1209,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
             }
         }
 
-        private void CreateIPDuFrame(string iPduFrameName, int id, string txNodeName, int iPduFrameLength, List<SignalEntry> signals, string senderNode, List<string> receiverNodes)
+        private void CreateIPduFrame(string iPduFrameName, int id, string txNodeName, int iPduFrameLength, List<SignalEntry> signals, string senderNode, List<string> receiverNodes)
         {
             // Create new frame and update signals.
             this.importPlugin.DoProgressImport();
@@ -1408,7 +1408,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
 
             try
             {
-                CreateIPDuFrame(iPduFrameName, id, txNodeName, iPduFrameLength, signals.Cast<SignalEntry>().ToList(), null, null);
+                CreateIPduFrame(iPduFrameName, id, txNodeName, iPduFrameLength, signals.Cast<SignalEntry>().ToList(), null, null);
             }
             catch (Exception ex)
             {
@@ -1773,7 +1773,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                 }
 
                 // Master write, slaves read.
-                this.CreateIPDuFrame(diagnosticFrame.frame_name, diagnosticFrame.frame_id, masterNodeName, 8, allSignals, masterNodeName, slaveNodeNames);
+                this.CreateIPduFrame(diagnosticFrame.frame_name, diagnosticFrame.frame_id, masterNodeName, 8, allSignals, masterNodeName, slaveNodeNames);
             }
             else if (frameName.ToUpper() == "SLAVERESP")
             {
@@ -1793,7 +1793,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
 
                     // Slaves write, master reads.
                     string slaveFrameName = diagnosticFrame.frame_name + "_" + slaveNodeName;
-                    this.CreateIPDuFrame(slaveFrameName, diagnosticFrame.frame_id, slaveNodeName, 8, slaveSignals, null, receiverNodes);
+                    this.CreateIPduFrame(slaveFrameName, diagnosticFrame.frame_id, slaveNodeName, 8, slaveSignals, null, receiverNodes);
 
                     // Schedule tables name the frame as the file does: they use the first slave's.
                     if (!this.Context.FrameTriggerings.ContainsKey(diagnosticFrame.frame_name) && this.Context.FrameTriggerings.ContainsKey(slaveFrameName))
