@@ -97,8 +97,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport
                 throw new ArgumentException("LDF Import started for unsupported target.");
             }
             
-            bool result = base.DoImport(hint, out messages);
-            return result;
+            return base.DoImport(hint, out messages);
         }
 
         /// <summary>

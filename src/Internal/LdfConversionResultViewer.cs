@@ -32,7 +32,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
         public override bool ShowResults(IntermediateResults results)
         {
             SystemValue system = ((LdfIntermediateResults) results).RootSystem;
-            if ((system == null) || (system.NetworkCommunication == null) || ((CommunicationFolderValue)system.NetworkCommunication).ContainingFolders.Count < 1)
+            if ((system == null) || (system.NetworkCommunication == null) || system.NetworkCommunication.ContainingFolders.Count < 1)
             {
                 return false;
             }
@@ -49,7 +49,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                 {
                     ((LdfIntermediateResults)results).BusImportMapping = busImportForm.GetBusImportMapping();
                     string importedName =  ((LdfIntermediateResults) results).ImportedName;
-                    BusImportMapping.ClearAssociatedCommunicationFolderImportedName ((CommunicationFolderValue) importTarget.NetworkCommunication, importedName);
+                    BusImportMapping.ClearAssociatedCommunicationFolderImportedName (importTarget.NetworkCommunication, importedName);
                     return true;
                 }
                 else

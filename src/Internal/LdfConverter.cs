@@ -811,7 +811,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
             return double.NaN;
         }
 
-        private torneTec.SystemDesk.Entities.SoftwareSystems.Datatype.BaseTypeEnum GetBaseTypeFromDataTypeMinValueMaxValueAndScaling(DataTypeValue dataType, double bitCountMin = 0)
+        private BaseTypeEnum GetBaseTypeFromDataTypeMinValueMaxValueAndScaling(DataTypeValue dataType, double bitCountMin = 0)
         {
             double bitCount = bitCountMin;
             bool signed = false;
@@ -1158,9 +1158,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                                         {
                                             // Set base type accordingly. 
                                             var resultBaseType = GetBaseTypeFromDataTypeMinValueMaxValueAndScaling(systemSignal.DataType, systemSignal.Length);
-                                            {
-                                                CheckResult(systemSignal.DataType, systemSignal.DataType.TrySetBaseType(resultBaseType));
-                                            }
+                                            CheckResult(systemSignal.DataType, systemSignal.DataType.TrySetBaseType(resultBaseType));
                                         }
                                     }
                                 }
@@ -1303,7 +1301,7 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                                 new Messages.SignalNameMustBeUniqueWarningMessage(ldfSignalInfo.SystemSignal.Name));
                         }
 
-                        if (!iSignalToIPduMapping.TrySetStartPosition(new int?(signal.signal_offset)))
+                        if (!iSignalToIPduMapping.TrySetStartPosition(signal.signal_offset))
                         {
                             this.SubmitWarningMessage(
                                 new Messages.SignalInstanceStartPositionNotSetWarningMessage(
@@ -1839,10 +1837,8 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
 
             // Create entries.
             int entryCounter = 0;
-            foreach (var tableEntry in scheduleTable.schedule_table_entries)
+            foreach (torneTec.LdfParserBridge.ScheduleTableEntry entry in scheduleTable.schedule_table_entries)
             {
-                torneTec.LdfParserBridge.ScheduleTableEntry entry = (torneTec.LdfParserBridge.ScheduleTableEntry)tableEntry;
-
                 ScheduleTableEntry newEntry = null;
 
                 switch (entry.used_command)
@@ -1932,9 +1928,9 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
                             FreeFormat freeFormat = new FreeFormat(newTable);
 
                             // Insert all 8 free format bytes.
-                            foreach (var freeFormatByte in entry.freeformatbytes)
+                            foreach (int freeFormatByte in entry.freeformatbytes)
                             {
-                                CheckResult(freeFormat, freeFormat.TryAddByteValue((int)freeFormatByte));
+                                CheckResult(freeFormat, freeFormat.TryAddByteValue(freeFormatByte));
                             }
 
                             newEntry = freeFormat;
@@ -2049,8 +2045,8 @@ namespace torneTec.SystemDesk.Plugins.ImportExport.LdfImport.Internal
             {
                 controller = ecu.AddNewCommunicationController<LinMasterValue>();
                 this.Context.MasterController = controller as LinMasterValue;
-                CheckResult(controller, (controller as LinMasterValue).TrySetTimeBase(timeBase));
-                CheckResult(controller, (controller as LinMasterValue).TrySetTimeBaseJitter(jitter));
+                CheckResult(controller, this.Context.MasterController.TrySetTimeBase(timeBase));
+                CheckResult(controller, this.Context.MasterController.TrySetTimeBaseJitter(jitter));
             }
             else
             {
